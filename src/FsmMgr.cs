@@ -1,0 +1,24 @@
+using UnityEngine;
+using NodeCanvas.StateMachines;
+
+public class FsmMgr : SingleTon<FsmMgr> 
+{
+    public FSM CreateFsm(Transform t_parent, string str_name)
+    {
+        // The path is relative to a Resources folder. Resources.Load returns null when nothing is
+        // there, so the next line would then throw NullReferenceException.
+        string path = "ExportedAssets/" + str_name;
+        var go_fsm = Resources.Load<GameObject>(path);
+        go_fsm.name = str_name;
+        
+        var fsm = go_fsm.GetComponent<FSM>();
+        fsm.agent = t_parent;
+        
+        return fsm;
+    }
+
+    public void DestroyFsm(GameObject go_fsm)
+    {
+        SingleTon<GameObjectPoolMgr>.inst.Destroy(go_fsm, 0f);
+    }
+}
