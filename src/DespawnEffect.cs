@@ -6,6 +6,12 @@ public class DespawnEffect : MonoBehaviour
     public float f_life_time = 5.0f;
 
 
+	void OnEnable ()
+	{
+		// A pooled effect starts its life time again on each spawn.
+		f_begin_time = 0.0f;
+	}
+
 	void LateUpdate ()
     {
         // The start time is taken on the first LateUpdate; 0 marks it as unset.

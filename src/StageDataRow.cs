@@ -4,6 +4,10 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 
 
+/// <summary>
+/// One row per stage. Field order here does not matter; the CSV column of each field is fixed by
+/// the indexes used in GetValues and AddValue.
+/// </summary>
 [Serializable]
 public class StageDataRow
 {
@@ -22,6 +26,10 @@ public class StageDataRow
 	public int n_enemy_3_min_char_id = 30 ;
 	public int n_enemy_3_max_char_id = 40 ;
 	public int n_boss_char_id = 30 ;
+	/// <summary>
+	/// Boss level is held as an Anti-Cheat Toolkit ObscuredInt, so its value is not kept as a plain
+	/// int in memory.
+	/// </summary>
 	public ObscuredInt n_boss_char_lv = 10 ;
 	public string map_prf_name = "map_1" ;
 }

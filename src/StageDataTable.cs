@@ -2,34 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-/// <summary>
-/// One row per stage. Field order here does not matter; the CSV column of each field is fixed by
-/// the indexes used in GetValues and AddValue.
-/// </summary>
-[System.Serializable]
-public class StageDataRow
-{
-    public int n_boss_stage_num;
-    
-    public int n_id;
-    public string name_locale = string.Empty;
-    public string desc_locale = string.Empty;
-    public string stage_icon_name = string.Empty;
-    public int n_enemy_1_min_char_id = 0;
-    public int n_enemy_1_max_char_id = 0;
-    public int n_enemy_2_min_char_id = 0;
-    public int n_enemy_2_max_char_id = 0;
-    public int n_enemy_3_min_char_id = 0;
-    public int n_enemy_3_max_char_id = 0;
-    public int n_boss_char_id = 0;
-    /// <summary>
-    /// Boss level is held as an Anti-Cheat Toolkit ObscuredInt, so its value is not kept as a plain
-    /// int in memory.
-    /// </summary>
-    public ObscuredInt n_boss_char_lv = 0;
-    public string map_prf_name = string.Empty;
-}
-
 public class StageDataTable : CsvDataTable
 {
     public List<StageDataRow> items = new List<StageDataRow>();

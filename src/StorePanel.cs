@@ -252,7 +252,7 @@ public class StorePanel : PanelBase
 				return;
 			}
 
-			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Diamond, (int)sidr.n_cost_value);
+			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Diamond, -(int)sidr.n_cost_value);
 			
 			SingleTon<GuiMgr>.inst.UpdateItemCnt(ITEM_ID.Wealth_Diamond, cnt);
 		}
@@ -275,8 +275,8 @@ public class StorePanel : PanelBase
 			}
 
 			// The gold balance and cap checks above both pass before any value changes, so a
-			// refused purchase leaves every count untouched.
-			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Gold, (int)sidr.n_cost_value);
+			// refused purchase leaves every count untouched. The cost is then taken off.
+			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Gold, -(int)sidr.n_cost_value);
 			
 			SingleTon<GuiMgr>.inst.UpdateItemCnt(ITEM_ID.Wealth_Gold, cnt);
 		}

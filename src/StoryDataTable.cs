@@ -9,6 +9,8 @@ public enum STORY_CONTENT_TYPE
 {
     STORY_BEGIN,
     STORY_END,
+    
+    NONE,
         
     MAX
 }
@@ -25,6 +27,10 @@ public enum STORY_ACTOR_TYPE
     
     MOABEE,
 
+    PLAYER,
+    MONSTER,
+    BOSS,
+
     MAX
 }
 
@@ -32,6 +38,15 @@ public enum STORY_DIRECT_TYPE
 {
     Talk,
     Anim,
+    
+    SPEECH,
+    ANIMATION,
+    EFFECT,
+    SOUND_BGM,
+    SOUND_EFX,
+    CAMERA_SHAKE,
+    APPEAR_CHAR,
+    DISAPPEAR_CHAR,
     
     MAX
 }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The base of every panel that GuiMgr shows.
+/// </summary>
+public class PanelBase : MonoBehaviour {
+}
