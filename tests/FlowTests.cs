@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class FlowTests
+{
+    [Fact]
+    public void IntroStartPlaysThePrologueFirstThenGoesToTheLobby()
+    {
+        World.Boot();
+        World.Tap("panel_intro", "OnBtnStart");
+        Assert.Equal(GAME_STATE_TYPE.StoryBeginState, GameStateMgr.inst.CurState);
+        Assert.False(CameraMgr.inst.m_main_camera.animation.isPlaying);
+
+        World.Tap("panel_story_begin", "OnBtnHome");
+        Assert.Equal(GAME_STATE_TYPE.IntroState, GameStateMgr.inst.CurState);
+        World.Tap("panel_intro", "OnBtnStart");
+        Assert.Equal(GAME_STATE_TYPE.LobbyState, GameStateMgr.inst.CurState);
+    }
+
+    [Fact]
+    public void LobbyEntryShowsTheHeroMapAndPlayerAndResetsTheRun()
+    {
+        World.Boot();
+        GlobalApp.inst.seenPrologueFirstPlay = true;
+        GlobalApp.inst.userLevel = 7;
+        GlobalApp.inst.m_n_cur_stage_number = 3;
+        GlobalApp.inst.m_n_cur_reward_gold = 40;
+        World.Tap("panel_intro", "OnBtnStart");
+
+        Assert.Equal("panel_lobby_home", World.Panels());
+        Assert.True(MapMgr.inst.m_hero_map.activeSelf);
+        Assert.False(MapMgr.inst.m_intro_map.activeSelf);
+        Assert.Equal(MapMgr.inst.m_hero_map.transform.FindChild("pt_camera").position, CameraMgr.inst.m_main_camera.transform.position);
+        GameObject player = InfoCharacterMgr.inst.GetCharacter(CHAR_ROLE.Player);
+        Assert.Equal(MapMgr.inst.GetHeroMapSpawnPoint(0).position, player.transform.position);
+        Assert.Equal("7", World.Labels("lbl_level"));
+        Assert.Equal(0, (int)GlobalApp.inst.m_n_cur_stage_number);
+        Assert.Equal(0, (int)GlobalApp.inst.m_n_cur_reward_gold);
+        Assert.Equal("snd_bgm_lobby", MasterAudio.playlistClip);
+    }
+
+    [Theory]
+    [InlineData(1, 200, 0, 0, "Upgrade your hero to be stronger!")]
+    [InlineData(1, 199, 0, 0, "")]
+    [InlineData(9, 0, 10, 0, "Upgrade your hero to be stronger!")]
+    [InlineData(9, 5000, 9, 1, "Upgrade Heart to be stronger!")]
+    [InlineData(1, 150, 0, 1, "Upgrade Heart to be stronger!")]
+    [InlineData(1, 99, 0, 1, "")]
+    public void LobbyGivesAtMostOneUpgradeHintInOrder(int level, int gold, int bluestar, int hearts, string hint)
+    {
+        World.Boot();
+        GlobalApp.inst.seenPrologueFirstPlay = true;
+        GlobalApp.inst.userLevel = level;
+        GlobalApp.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Gold, gold);
+        GlobalApp.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Bluestar, bluestar);
+        GlobalApp.inst.AddOwnClassItemValue(ITEM_ID.Consume_Heart, hearts);
+        World.Tap("panel_intro", "OnBtnStart");
+
+        Assert.Equal(hint, World.Labels("hud_notice"));
+    }
+
+    [Fact]
+    public void StartFromTheLobbyEntersStageOneAndHomeReturnsToTheLobby()
+    {
+        World.BootToLobby();
+        World.Tap("panel_lobby_home", "OnBtnStart");
+        Assert.True(World.Shown("panel_loading"));
+        World.Wait(1f);
+
+        Assert.Equal(GAME_STATE_TYPE.StageState, GameStateMgr.inst.CurState);
+        Assert.Equal(1, (int)GlobalApp.inst.m_n_cur_stage_number);
+        Assert.Equal("panel_stage_battle", World.Panels());
+
+        GuiMgr.inst.GotoPanel(GuiMgr.GAME_PANEL_TYPE.StageResult);
+        World.Tap("panel_stage_result", "OnBtnHome");
+        Assert.Equal(GAME_STATE_TYPE.LobbyState, GameStateMgr.inst.CurState);
+        Assert.Equal("panel_lobby_home", World.Panels());
+    }
+
+    /// <summary>
+    /// Each prompt draws its own 30% only after the one before it failed; seeds are tried until
+    /// all four outcomes have been seen, each checked against the draws the seed gives.
+    /// </summary>
+    [Fact]
+    public void AfterAStageTheRewardPromptsChainThirtyPercentDraws()
+    {
+        World.BootToStage();
+        GlobalApp.inst.userBestStageNum = 6;
+        HashSet<string> outcomes = new HashSet<string>();
+        for (int seed = 0; seed < 60 && outcomes.Count < 4; seed++)
+        {
+            UnityEngine.Random.seed = seed;
+            int[] draws = { UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100) };
+            string expected = draws[0] < 30 ? "Rate the game and get a reward!" : draws[1] < 30 ? "Like us and get a reward!" : draws[2] < 30 ? "Follow us and get a reward!" : "";
+
+            UnityEngine.Random.seed = seed;
+            GameStateMgr.inst.BackwardState(true);
+            Assert.Equal(expected == "" ? "panel_lobby_home" : "panel_action_reward", World.Panels());
+            Assert.Equal(expected, World.Labels("lbl_msg"));
+            outcomes.Add(expected);
+            if (expected != "") World.Tap("panel_action_reward", "OnBtnCancel");
+            Assert.Equal("panel_lobby_home", World.Panels());
+
+            World.Tap("panel_lobby_home", "OnBtnStart");
+            World.Wait(1f);
+        }
+        Assert.Equal(4, outcomes.Count);
+
+        GlobalApp.inst.rewardedFirstRate = GlobalApp.inst.rewardedFacebookLike = GlobalApp.inst.rewardedTwitterFollow = true;
+        GameStateMgr.inst.BackwardState(true);
+        Assert.Equal("panel_lobby_home", World.Panels());
+    }
+
+    [Fact]
+    public void WinningTheLastBossRedirectsTheLobbyToTheEpilogueOnce()
+    {
+        World.BootToStage();
+        GlobalApp.inst.winLastBossStage = true;
+        GameStateMgr.inst.BackwardState(true);
+
+        Assert.Equal(GAME_STATE_TYPE.StoryEndState, GameStateMgr.inst.CurState);
+        Assert.Equal("panel_story_end", World.Panels());
+        Assert.Equal("snd_bgm_epilogue", MasterAudio.playlistClip);
+
+        World.Tap("panel_story_end", "OnBtnHome");
+        Assert.Equal(GAME_STATE_TYPE.LobbyState, GameStateMgr.inst.CurState);
+        Assert.Equal("panel_lobby_home", World.Panels());
+    }
+
+    [Fact]
+    public void LevelUpRebuildsTheLobbyPlayerAndSubmitsTheNewLevel()
+    {
+        World.BootToLobby();
+        GameObject old_player = InfoCharacterMgr.inst.GetCharacter(CHAR_ROLE.Player);
+
+        string log = World.Output(() => World.Tap("LobbyState", "UpdateCharacter"));
+
+        Assert.Equal(2, GlobalApp.inst.userLevel);
+        Assert.Equal("2", World.Labels("lbl_level"));
+        Assert.Contains("achievement_user_level_2", log);
+        Assert.Contains("level: 2, not signed in", log);
+        Assert.True(old_player.activeSelf == (InfoCharacterMgr.inst.GetCharacter(CHAR_ROLE.Player) == old_player));
+    }
+
+    [Fact]
+    public void StateStackPushesReentersWithoutASecondEntryAndPops()
+    {
+        World.BootToStage();
+        Assert.Equal(GAME_STATE_TYPE.StageState, GameStateMgr.inst.CurState);
+
+        GameStateMgr.inst.ForwardState(GAME_STATE_TYPE.StageState, true);
+        World.Wait(1f);
+        Assert.Equal(2, (int)GlobalApp.inst.m_n_cur_stage_number);
+
+        GameStateMgr.inst.BackwardState(true);
+        Assert.Equal(GAME_STATE_TYPE.LobbyState, GameStateMgr.inst.CurState);
+        GameStateMgr.inst.BackwardState(true);
+        Assert.Equal(GAME_STATE_TYPE.IntroState, GameStateMgr.inst.CurState);
+        GameStateMgr.inst.BackwardState(true);
+        Assert.Equal(GAME_STATE_TYPE.IntroState, GameStateMgr.inst.CurState);
+    }
+
+    [Fact]
+    public void LocaleUsesTheSystemLanguageColumnElseEnglishElseTheKey()
+    {
+        World.Boot();
+        Assert.Equal("Watch a video for a reward!", LocaleMgr.inst.Get("GREAT_CHANCE"));
+        Application.systemLanguage = SystemLanguage.Korean;
+        Assert.Equal("동영상을 보고 보상을 받으세요!", LocaleMgr.inst.Get("GREAT_CHANCE"));
+        Application.systemLanguage = SystemLanguage.ChineseTraditional;
+        Assert.Equal("觀看影片獲得獎勵!", LocaleMgr.inst.Get("GREAT_CHANCE"));
+        Application.systemLanguage = SystemLanguage.Unknown;
+        Assert.Equal("Watch a video for a reward!", LocaleMgr.inst.Get("GREAT_CHANCE"));
+        Assert.Equal("NO_SUCH_KEY", LocaleMgr.inst.Get("NO_SUCH_KEY"));
+    }
+}
