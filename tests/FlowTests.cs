@@ -132,7 +132,6 @@ public class FlowTests
     public void LevelUpRebuildsTheLobbyPlayerAndSubmitsTheNewLevel()
     {
         World.BootToLobby();
-        GameObject old_player = InfoCharacterMgr.inst.GetCharacter(CHAR_ROLE.Player);
 
         string log = World.Output(() => World.Tap("LobbyState", "UpdateCharacter"));
 
@@ -140,7 +139,9 @@ public class FlowTests
         Assert.Equal("2", World.Labels("lbl_level"));
         Assert.Contains("achievement_user_level_2", log);
         Assert.Contains("level: 2, not signed in", log);
-        Assert.True(old_player.activeSelf == (InfoCharacterMgr.inst.GetCharacter(CHAR_ROLE.Player) == old_player));
+        int n_players = 0;
+        foreach (Transform t in MapMgr.inst.m_hero_map.transform) if (t.name == "cha_player" && t.gameObject.activeSelf) n_players++;
+        Assert.Equal(1, n_players);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for NodeCanvas's state machine component (NodeCanvas.StateMachines.FSM). The graphs are
 // editor assets and are not rebuilt: this runs no graph, it keeps its agent and whether it runs.
+// Like a graph owner by default, it starts when enabled and stops when disabled.
 using UnityEngine;
 
 namespace NodeCanvas.StateMachines
@@ -9,6 +10,16 @@ namespace NodeCanvas.StateMachines
         public Component agent;
 
         public bool isRunning { get; private set; }
+
+        void OnEnable()
+        {
+            StartBehaviour();
+        }
+
+        void OnDisable()
+        {
+            StopBehaviour();
+        }
 
         public void StartBehaviour()
         {
