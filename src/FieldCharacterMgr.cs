@@ -155,13 +155,18 @@ public class FieldCharacterMgr : SingleTon<FieldCharacterMgr>
     }
 
     /// <summary>
-    /// Stops the dead character's FSM and drops its item. The player's death loses the stage, the
+    /// Stops the dead character's FSM (a dead player is no longer m_player) and drops its item. The
+    /// player's death loses the stage, the
     /// last enemy or boss's death wins it, once a stage.
     /// </summary>
     public void OnCharacterDead(GameObject go_char)
     {
         FieldCharacterSystem fcs = go_char.GetComponent<FieldCharacterSystem>();
         fcs.m_fsm.StopBehaviour();
+        if (go_char == m_player)
+        {
+            m_player = null;
+        }
 
         switch (fcs.charRole)
         {

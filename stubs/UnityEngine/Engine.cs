@@ -336,7 +336,7 @@ namespace UnityEngine
                 bool b_stub = t.Assembly == typeof(Engine).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!f.IsPublic && !b_stub && f.GetCustomAttribute<SerializeField>() == null) continue;
                     object v;
                     if (TryCopyValue(f.GetValue(src), f.FieldType, d_map, out v)) f.SetValue(dst, v);
@@ -368,7 +368,7 @@ namespace UnityEngine
                 r = dst;
                 return true;
             }
-            if (!ft.IsSerializable || ft.GetConstructor(Type.EmptyTypes) == null) return false;
+            if (!ft.IsDefined(typeof(SerializableAttribute)) || ft.GetConstructor(Type.EmptyTypes) == null) return false;
             r = Activator.CreateInstance(ft);
             CopyFields(v, r, d_map);
             return true;
