@@ -33,8 +33,8 @@ static class World
     public static StageState BootToStage(int stage_before = 0, int seed = 1)
     {
         BootToLobby(seed);
-        Tap("panel_lobby_home", "OnBtnStart");
         GlobalApp.inst.m_n_cur_stage_number = stage_before;
+        Tap("panel_lobby_home", "OnBtnStart");
         Engine.Run(1f);
         return UnityEngine.Object.FindObjectOfType<StageState>();
     }
