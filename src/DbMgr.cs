@@ -81,15 +81,14 @@ public class DbMgr : SingleTon<DbMgr>
     }
 
     /// <summary>
-    /// The smallest pack of that item in the shop (an offer that grants none of it, as the remove-ad
-    /// offer, is no pack).
+    /// The smallest pack of that item in the shop.
     /// </summary>
     public int GetVideoPlayRewardItemValue(ITEM_ID item_id)
     {
         int n_min = int.MaxValue;
         foreach (ShopItemDataRow sidr in GetComponent<ShopItemDataTable>().items)
         {
-            if (sidr.item_id == item_id && sidr.n_item_value > 0 && sidr.n_item_value < n_min)
+            if (sidr.item_id == item_id && sidr.n_item_value < n_min)
             {
                 n_min = sidr.n_item_value;
             }

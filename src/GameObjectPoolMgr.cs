@@ -15,21 +15,16 @@ public class GameObjectPoolMgr : SingleTon<GameObjectPoolMgr>
 
 
     /// <summary>
-    /// This instantiates cnt objects under the pool, then deactivates them and keeps them as
-    /// deactives, so that Spawn reuses them.
+    /// This instantiates cnt objects under the pool, deactivated and kept as deactives, so that
+    /// Spawn reuses them.
     /// </summary>
     public void PreLoad(string name, int cnt)
     {
-        List<GameObject> l_gos = new List<GameObject>();
         for (int i = 0; i < cnt; ++i)
         {
-            GameObject go = Spawn(name, Vector3.zero, Quaternion.identity, this.transform);
-            go.SetActive(false);
-            l_gos.Add(go);
+            GameObject go = Create(name, Vector3.zero, Quaternion.identity, this.transform, false);
+            m_l_deactives.Add(go);
         }
-
-        m_l_actives.RemoveAll(l_gos.Contains);
-        m_l_deactives.AddRange(l_gos);
     }
 
     /// <summary>

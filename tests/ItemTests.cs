@@ -95,15 +95,16 @@ public class ItemTests
         GameObject go = Drop(ITEM_ID.Wealth_Gold, 5);
         int n_snd = Sounds("snd_gui_screamer");
 
+        GameObject player = Player;
         Touch(go, Enemies[0]);
-        Fcs(Player).hp = 0;
-        Touch(go, Player);
+        Fcs(player).hp = 0;
+        Touch(go, player);
         Assert.True(Tracked(go));
         Assert.Empty(FlyingItemIconMgr.inst.m_l_actives);
 
-        Fcs(Player).hp = 1;
+        Fcs(player).hp = 1;
         GameObject hud = Hud(go);
-        Touch(go, Player);
+        Touch(go, player);
         Assert.False(Tracked(go));
         Assert.False(go.activeSelf);
         Assert.False(hud.activeSelf);
