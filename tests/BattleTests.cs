@@ -72,6 +72,29 @@ public class BattleTests
         Assert.Equal("Stage 5 - Golem", World.Labels("hud_notice"));
     }
 
+    /// <summary>Santa, else the dealer, else the smith, 5% each: seeds are tried until all three came.</summary>
+    [Fact]
+    public void AnEventCharacterMayJoinTheStageWithItsNotice()
+    {
+        Dictionary<CHAR_ROLE, string> d_notices = new Dictionary<CHAR_ROLE, string> {
+            { CHAR_ROLE.Santa, "Santa is here!" }, { CHAR_ROLE.Dealer, "A dealer is here!" }, { CHAR_ROLE.Smith, "A smith is here!" } };
+        HashSet<CHAR_ROLE> seen = new HashSet<CHAR_ROLE>();
+        for (int seed = 0; seed < 400 && seen.Count < 3; seed++)
+        {
+            World.BootToStage(0, seed);
+            foreach (CHAR_ROLE role in d_notices.Keys)
+            {
+                GameObject go = Fcm.GetCharacter(role);
+                Assert.Equal(go != null, World.Labels("hud_notice").Contains(d_notices[role]));
+                if (go == null) continue;
+                Assert.Equal(CHAR_SIDE.Enemy, Fcs(go).charSide);
+                Assert.Equal(0f, go.transform.position.y);
+                seen.Add(role);
+            }
+        }
+        Assert.Equal(3, seen.Count);
+    }
+
     [Fact]
     public void CharactersGetLevelScaledStatsTheirSkillsAndTheirOwnFsm()
     {
