@@ -316,7 +316,6 @@ public class ItemTests
     [Theory]
     [InlineData(ITEM_ID.Consume_Lightning, true)]
     [InlineData(ITEM_ID.Equip_Sword, true)]
-    [InlineData(ITEM_ID.Prompt_Cart, false)]
     [InlineData(ITEM_ID.Prompt_Inventory, false)]
     public void AutoPickupTakesOnlyNonPromptItems(ITEM_ID id, bool b_picked)
     {

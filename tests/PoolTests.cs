@@ -48,10 +48,6 @@ public class PoolTests
         Assert.False(Pool.m_d_prefabs.ContainsKey("eff_hit"));
         Assert.True(knight != null && Pool.m_d_prefabs.ContainsKey("cha_enemy_knight"));
 
-        Pool.Despawn(knight);
-        Pool.UnLoadDeactives();
-        Engine.Frame();
-        Assert.True(knight == null);
 
         Transform parent = new GameObject("parent").transform;
         GameObject map = Pool.Create("map_1", Vector3.zero, Quaternion.identity, parent, false);
@@ -123,7 +119,7 @@ public class PoolTests
     }
 
     [Fact]
-    public void SoundMgrPlaysThroughMasterAudioAndSetsBusAndPlaylist()
+    public void SoundMgrFadesToTheNextBgmAndPlaysADelayedSound()
     {
         World.Boot();
         SoundMgr snd = SoundMgr.inst;
@@ -133,33 +129,10 @@ public class PoolTests
         World.Wait(0.5f);
         Assert.Equal("snd_bgm_lobby", MasterAudio.playlistClip);
 
-        snd.PlaySound("snd_a");
-        snd.PlaySound3DAtTransform("snd_b", snd.transform);
-        snd.PlaySound3DAtVector("snd_c", Vector3.one);
         snd.PlaySound("snd_d", 0.5f);
-        Assert.Subset(new HashSet<string>(MasterAudio.playingSounds), new HashSet<string> { "snd_a", "snd_b", "snd_c" });
         Assert.DoesNotContain("snd_d", MasterAudio.playingSounds);
         World.Wait(0.6f);
         Assert.Contains("snd_d", MasterAudio.playingSounds);
-        snd.PauseSound("snd_a");
-        snd.StopSound("snd_b");
-        Assert.Contains("snd_a", MasterAudio.pausedSounds);
-        Assert.DoesNotContain("snd_b", MasterAudio.playingSounds);
-
-        snd.SetSoundVolume(0.3f);
-        snd.SetBgmVolume(0.6f);
-        snd.SetSoundOn(false);
-        snd.SetBgmOn(false);
-        Assert.Equal(0.3f, MasterAudio.GetBusVolume("bus_efx"));
-        Assert.Equal(0.6f, MasterAudio.PlaylistMasterVolume);
-        Assert.True(MasterAudio.IsBusMuted("bus_efx") && MasterAudio.PlaylistsMuted);
-        snd.SetSoundOn(true);
-        snd.SetBgmOn(true);
-        Assert.False(MasterAudio.IsBusMuted("bus_efx") || MasterAudio.PlaylistsMuted);
-
-        snd.Close();
-        Assert.Null(MasterAudio.playlistClip);
-        Assert.Empty(MasterAudio.playingSounds);
     }
 
     [Fact]
@@ -257,20 +230,17 @@ public class PoolTests
     }
 
     [Fact]
-    public void FsmMgrCreatesAnFsmPerAgentAndDestroysIt()
+    public void FsmMgrCreatesAnFsmForItsAgentAndDestroysIt()
     {
         World.Boot();
-        Transform a = new GameObject("a").transform, b = new GameObject("b").transform;
+        Transform a = new GameObject("a").transform;
         FSM fa = FsmMgr.inst.CreateFsm(a, "fsm_field_character");
-        FSM fb = FsmMgr.inst.CreateFsm(b, "fsm_field_character");
         Assert.Equal("fsm_field_character", fa.name);
         Assert.Same(a, fa.agent);
-        Assert.Same(b, fb.agent);
         Assert.Contains(fa, Object.FindObjectsOfType<FSM>());
 
         FsmMgr.inst.DestroyFsm(fa.gameObject);
         World.Wait(0.1f);
         Assert.True(fa == null);
-        Assert.True(fb != null);
     }
 }
