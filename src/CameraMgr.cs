@@ -45,6 +45,8 @@ public class CameraMgr : SingleTon<CameraMgr>
     {
         Transform tf_cam = m_main_camera.transform;
         m_tf_target = tf_target;
+        // The camera is set anew, so the last frame's shake is not taken off it.
+        m_v_shake = Vector3.zero;
 
         if (tf_target == null)
         {

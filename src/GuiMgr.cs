@@ -68,6 +68,11 @@ public class GuiMgr : SingleTon<GuiMgr>
         m_d_panels[gpt].SetActive(true);
     }
 
+    public bool IsPanelShown(GAME_PANEL_TYPE gpt)
+    {
+        return m_d_panels[gpt].activeSelf;
+    }
+
     public void HideAllPanels()
     {
         foreach (GameObject go_panel in m_d_panels.Values)
@@ -94,6 +99,7 @@ public class GuiMgr : SingleTon<GuiMgr>
 
     public void UpdateActionRewardType(ActionRewardType art)
     {
+        m_d_panels[GAME_PANEL_TYPE.ActionReward].GetComponent<ActionRewardPanel>().m_action_reward_type = art;
         SetPanelLabel(GAME_PANEL_TYPE.ActionReward, "lbl_msg", SingleTon<LocaleMgr>.inst.Get(art.ToString()));
     }
     #endregion

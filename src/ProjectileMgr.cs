@@ -15,8 +15,8 @@ public class ProjectileMgr : SingleTon<ProjectileMgr>
 
     #region Function
     /// <summary>
-    /// Lifetime expiry. If a hit already destroyed the projectile, DestroyProjectile finds it
-    /// missing from the list and returns.
+    /// Lifetime expiry. It runs on the projectile, so a hit's despawn or the projectile's
+    /// destruction ends it.
     /// </summary>
     System.Collections.IEnumerator CoDestroyProjectile(GameObject go_projectile, float f_life_time)
     {
@@ -42,14 +42,13 @@ public class ProjectileMgr : SingleTon<ProjectileMgr>
         pb.Launch(v_direction);
         m_l_active_projectiles.Add(go);
         
-        StartCoroutine(CoDestroyProjectile(go, f_life_time));
+        pb.StartCoroutine(CoDestroyProjectile(go, f_life_time));
         
         return go;
     }
     
     /// <summary>
-    /// Safe to call twice for the same projectile, from a hit and from the lifetime timer. Only the
-    /// first call closes and despawns it.
+    /// Safe to call twice for the same projectile. Only the first call closes and despawns it.
     /// </summary>
     public void DestroyProjectile(GameObject go_projectile)
     {

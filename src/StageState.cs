@@ -76,10 +76,10 @@ public class StageState : GameStateBase
         if (m_n_continue_reward > 0)
         {
             SingleTon<GlobalApp>.inst.m_n_cur_reward_gold += m_n_continue_reward;
-            SingleTon<GuiMgr>.inst.SetRewardGold((int)SingleTon<GlobalApp>.inst.m_n_cur_reward_gold);
             
             m_n_continue_reward = 0;
         }
+        SingleTon<GuiMgr>.inst.SetRewardGold((int)SingleTon<GlobalApp>.inst.m_n_cur_reward_gold);
         SingleTon<GuiMgr>.inst.SetStageNum((int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
         
         _OnCompleteStoryPlay();
@@ -163,9 +163,9 @@ public class StageState : GameStateBase
         
         if (b_win)
         {
-            // Stores the current stage number as the best stage. LobbyState's reward prompts
-            // require it to be at least 6.
-            SingleTon<GlobalApp>.inst.userBestStageNum = (int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number;
+            // Keeps the highest stage won as the best stage. LobbyState's reward prompts require
+            // it to be at least 6.
+            SingleTon<GlobalApp>.inst.userBestStageNum = Mathf.Max(SingleTon<GlobalApp>.inst.userBestStageNum, (int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
             
             m_battle_result = BATTLE_RESULT.WIN;
             StartCoroutine(CoShowContinueDlg());

@@ -228,7 +228,7 @@ public class StorePanel : PanelBase
 
 	public void	OnBtnHome() 
 	{
-		SingleTon<GuiMgr>.inst.GotoPanel(GuiMgr.GAME_PANEL_TYPE.LobbyHome);
+		GotoBattleOrLobbyHome();
 	}
 	
 	public void	OnBtnBuy(STORE_ITEM_ID n_id)
@@ -351,6 +351,7 @@ public class StorePanel : PanelBase
 	public void OnTabChange()
 	{
 		SetFocusTabFromUIToggleCurrent();
+		ShowTabView(m_focus_tab);
 	}
 
 	public void		InitToggleBtnCallBack()

@@ -235,7 +235,7 @@ public class BattleTests
         GameObject player = Fcm.m_player;
         GameObject enemy = EnemyInFront();
         List<GameObject> l_hits = new List<GameObject>();
-        GameObject ball = ProjectileMgr.inst.LaunchProjectile("projectile_energy_ball", Vector3.forward, player, null, l_hits.Add);
+        GameObject ball = ProjectileMgr.inst.LaunchProjectile("projectile_energy_ball", Vector3.forward, player, null, l_hits.Add, 1f);
         Assert.Equal(new Vector3(0, 0.5f, 1f), ball.transform.position);
         Engine.Frame();
         Assert.Equal(new Vector3(0, 0.5f, 1.5f), ball.transform.position);
@@ -248,6 +248,8 @@ public class BattleTests
         Assert.Contains("eff_explosion_with_crack", EffectMgr.inst.m_l_active_effects.ConvertAll(x => x.name));
         ProjectileMgr.inst.DestroyProjectile(ball);
         Assert.Empty(ProjectileMgr.inst.m_l_active_projectiles);
+        // Reused from the pool, it lives its own 5 s, not the rest of the first launch's 1 s.
+        Assert.Same(ball, ProjectileMgr.inst.LaunchProjectile("projectile_energy_ball", Vector3.forward, player));
 
         GameObject arc = ProjectileMgr.inst.LaunchProjectile("projectile_arc_ball", Vector3.forward, player);
         Assert.Equal(new Vector3(0, 0.5f, 1f) * 1000f * 0.02f, arc.rigidbody.velocity);
@@ -255,9 +257,9 @@ public class BattleTests
         Assert.Equal(Vector3.forward * 1000f * 0.02f, cube.rigidbody.velocity);
         World.Wait(1.1f);
         Assert.False(cube.activeSelf);
-        Assert.True(arc.activeSelf);
+        Assert.True(arc.activeSelf && ball.activeSelf);
         ProjectileMgr.inst.Close();
-        Assert.False(arc.activeSelf);
+        Assert.False(arc.activeSelf || ball.activeSelf);
         Assert.Empty(ProjectileMgr.inst.m_l_active_projectiles);
     }
 
@@ -300,12 +302,22 @@ public class BattleTests
         Assert.Equal("15", World.Labels("lbl_reward_gold"));
         Assert.Equal(StageState.BATTLE_RESULT.NONE, stage.m_battle_result);
 
+        GlobalApp.inst.userBestStageNum = 6;
         KillAll(Fcm.m_l_active_enemies);
+        Assert.Equal(6, GlobalApp.inst.userBestStageNum);
         World.Wait(5.1f);
         World.Tap("popup_dlg", "OnBtnNo");
         World.Wait(0.5f);
         Assert.Equal("panel_stage_result", World.Panels());
         Assert.Equal(15, (int)GlobalApp.inst.m_n_cur_reward_gold);
+
+        // The result pays the run's reward; the next run starts with none shown.
+        int n_gold = GlobalApp.inst.GetOwnClassItemValue(ITEM_ID.Wealth_Gold);
+        World.Tap("panel_stage_result", "OnBtnHome");
+        Assert.Equal(n_gold + 15, GlobalApp.inst.GetOwnClassItemValue(ITEM_ID.Wealth_Gold));
+        World.Tap("panel_lobby_home", "OnBtnStart");
+        World.Wait(1f);
+        Assert.Equal("0", World.Labels("lbl_reward_gold"));
     }
 
     [Fact]

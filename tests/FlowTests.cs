@@ -40,6 +40,17 @@ public class FlowTests
         Assert.Equal("snd_bgm_lobby", MasterAudio.playlistClip);
     }
 
+    [Fact]
+    public void SettingTheCameraDuringAShakeLeavesItAtItsPointOnceTheShakeEnds()
+    {
+        World.BootToLobby();
+        CameraMgr.inst.ShakeCamera(0.2f, 0.1f, 0.5f);
+        World.Wait(0.25f);
+        CameraMgr.inst.SetMainCamera(MapMgr.MAP_TYPE.HeroMap, null);
+        World.Wait(0.5f);
+        Assert.Equal(MapMgr.inst.m_hero_map.transform.FindChild("pt_camera").position, CameraMgr.inst.m_main_camera.transform.position);
+    }
+
     [Theory]
     [InlineData(1, 200, 0, 0, "Upgrade your hero to be stronger!")]
     [InlineData(1, 199, 0, 0, "")]
@@ -79,37 +90,40 @@ public class FlowTests
     }
 
     /// <summary>
-    /// Each prompt draws its own 30% only after the one before it failed; seeds are tried until
-    /// all four outcomes have been seen, each checked against the draws the seed gives.
+    /// Each prompt not yet rewarded draws its own 30% only after the one before it failed; seeds
+    /// are tried until all four outcomes have been seen, each checked against the draws the seed
+    /// gives. OK (on all but the first prompt, which is cancelled) rewards the prompt shown, which
+    /// is then drawn no more.
     /// </summary>
     [Fact]
-    public void AfterAStageTheRewardPromptsChainThirtyPercentDraws()
+    public void AfterAStageTheRewardPromptsChainThirtyPercentDrawsUntilOkRewardsThem()
     {
         World.BootToStage();
         GlobalApp.inst.userBestStageNum = 6;
+        string[] texts = { "Rate the game!", "Like us!", "Follow us!" };
+        bool[] rewarded = new bool[3];
         HashSet<string> outcomes = new HashSet<string>();
         for (int seed = 0; seed < 60 && outcomes.Count < 4; seed++)
         {
             UnityEngine.Random.seed = seed;
-            int[] draws = { UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100) };
-            string expected = draws[0] < 30 ? "Rate the game and get a reward!" : draws[1] < 30 ? "Like us and get a reward!" : draws[2] < 30 ? "Follow us and get a reward!" : "";
+            int shown = -1;
+            for (int i = 0; i < 3 && shown < 0; i++) if (!rewarded[i] && UnityEngine.Random.Range(0, 100) < 30) shown = i;
+            string expected = shown < 0 ? "" : texts[shown];
 
             UnityEngine.Random.seed = seed;
             GameStateMgr.inst.BackwardState(true);
             Assert.Equal(expected == "" ? "panel_lobby_home" : "panel_action_reward", World.Panels());
             Assert.Equal(expected, World.Labels("lbl_msg"));
             outcomes.Add(expected);
-            if (expected != "") World.Tap("panel_action_reward", "OnBtnCancel");
+            if (expected != "") World.Tap("panel_action_reward", outcomes.Count > 1 ? "OnBtnOk" : "OnBtnCancel");
+            if (expected != "" && outcomes.Count > 1) rewarded[shown] = true;
             Assert.Equal("panel_lobby_home", World.Panels());
+            Assert.Equal(rewarded, new[] { GlobalApp.inst.rewardedFirstRate, GlobalApp.inst.rewardedFacebookLike, GlobalApp.inst.rewardedTwitterFollow });
 
             World.Tap("panel_lobby_home", "OnBtnStart");
             World.Wait(1f);
         }
         Assert.Equal(4, outcomes.Count);
-
-        GlobalApp.inst.rewardedFirstRate = GlobalApp.inst.rewardedFacebookLike = GlobalApp.inst.rewardedTwitterFollow = true;
-        GameStateMgr.inst.BackwardState(true);
-        Assert.Equal("panel_lobby_home", World.Panels());
     }
 
     [Fact]
@@ -129,12 +143,17 @@ public class FlowTests
     }
 
     [Fact]
-    public void LevelUpRebuildsTheLobbyPlayerAndSubmitsTheNewLevel()
+    public void UpgradeIsRefusedWithoutItsGoldElsePaidRebuildsThePlayerAndSubmitsTheLevel()
     {
         World.BootToLobby();
+        World.Tap("panel_lobby_home", "OnBtnUpgrade");
+        Assert.Equal("Not enough gold.", World.Labels("lbl_msg"));
+        Assert.Equal(1, GlobalApp.inst.userLevel);
+        GlobalApp.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Gold, 210);
 
-        string log = World.Output(() => World.Tap("LobbyState", "UpdateCharacter"));
+        string log = World.Output(() => World.Tap("panel_lobby_home", "OnBtnUpgrade"));
 
+        Assert.Equal(10, GlobalApp.inst.GetOwnClassItemValue(ITEM_ID.Wealth_Gold));
         Assert.Equal(2, GlobalApp.inst.userLevel);
         Assert.Equal("2", World.Labels("lbl_level"));
         Assert.Contains("achievement_user_level_2", log);

@@ -152,7 +152,7 @@ public class ItemTests
     [InlineData(ITEM_ID.Prompt_Cart, "item_prompt_cart", "panel_store", "tbv_gold")]
     [InlineData(ITEM_ID.Prompt_Gamble, "item_prompt_gamble", "panel_store", "tbv_cash")]
     [InlineData(ITEM_ID.Prompt_Inventory, "item_prompt_inventory", "panel_item", "tbv_consume")]
-    public void PromptPushesItsPanelWithFsmsStopped(ITEM_ID id, string prf, string panel, string tab)
+    public void PromptPushesItsPanelWithFsmsStoppedAndItsHomeResumesTheBattle(ITEM_ID id, string prf, string panel, string tab)
     {
         World.BootToStage();
         GameObject go = Drop(id, 1, prf);
@@ -165,6 +165,11 @@ public class ItemTests
         Assert.All(Enemies, e => Assert.False(Fcs(e).m_fsm.isRunning));
         Assert.False(Fcs(Player).m_fsm.isRunning);
         Assert.False(Tracked(go));
+
+        World.Tap(panel, "OnBtnHome");
+        Assert.Equal("panel_stage_battle", World.Panels());
+        Assert.All(Enemies, e => Assert.True(Fcs(e).m_fsm.isRunning));
+        Assert.True(Fcs(Player).m_fsm.isRunning);
     }
 
     [Fact]

@@ -8,7 +8,7 @@ public class StoreTests
 {
     static GlobalApp App { get { return GlobalApp.inst; } }
 
-    /// <summary>The lobby, owned values given, then the store opened on that tab and a frame.</summary>
+    /// <summary>The lobby, owned values given, then the store tapped open on that tab.</summary>
     static StorePanel OpenStore(STORE_PANEL_TAB tab, int diamond = 0, int gold = 0, int heart = 0)
     {
         World.BootToLobby();
@@ -16,8 +16,7 @@ public class StoreTests
         App.AddOwnClassItemValue(ITEM_ID.Wealth_Gold, gold);
         App.AddOwnClassItemValue(ITEM_ID.Consume_Heart, heart);
         GuiMgr.inst.SetStorePanelFirstTab(tab);
-        GuiMgr.inst.GotoPanel(GuiMgr.GAME_PANEL_TYPE.Store);
-        Engine.Frame();
+        World.Tap("panel_lobby_home", "OnBtnStore");
         return Object.FindObjectOfType<StorePanel>();
     }
 
@@ -88,15 +87,12 @@ public class StoreTests
     }
 
     [Fact]
-    public void SwitchingATabToggleChangesTheFocus()
+    public void TappingATabFocusesAndShowsItsView()
     {
         StorePanel sp = OpenStore(STORE_PANEL_TAB.cash);
 
         World.Tap("tbtn_diamond", "OnClick");
         Assert.Equal(STORE_PANEL_TAB.diamond, sp.m_focus_tab);
-
-        // The next showing opens on that tab.
-        GuiMgr.inst.GotoPanel(GuiMgr.GAME_PANEL_TYPE.Store);
         Assert.True(World.Shown("tbv_diamond") && !World.Shown("tbv_cash"));
     }
 
@@ -218,8 +214,7 @@ public class StoreTests
 
     static VideoAdPanel ShowVideoAd()
     {
-        GuiMgr.inst.GotoPanel(GuiMgr.GAME_PANEL_TYPE.VideoAd);
-        Engine.Frame();
+        World.Tap("panel_lobby_home", "OnBtnVideoAd");
         return Object.FindObjectOfType<VideoAdPanel>();
     }
 

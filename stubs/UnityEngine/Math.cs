@@ -211,5 +211,6 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Tan(float v) { return (float)Math.Tan(v); }
+        public static int Max(int a, int b) { return a > b ? a : b; }
     }
 }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ItemPanel : PanelBase {
+	public void OnBtnHome() {
+		GotoBattleOrLobbyHome();
+	}
+}
