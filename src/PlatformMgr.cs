@@ -7,8 +7,8 @@ public class PlatformMgr : SingleTon<PlatformMgr>
 {
     #region Function
     /// <summary>
-    /// Asks the store for the offer's product; a paid purchase credits the offer's item, an unpaid
-    /// one is told in an OK popup.
+    /// Asks the store for the offer's product; a paid purchase credits the offer's item and refreshes
+    /// the store's owned values, an unpaid one is told in an OK popup.
     /// </summary>
     public void BuyProduct(ShopItemDataRow sidr)
     {
@@ -16,6 +16,7 @@ public class PlatformMgr : SingleTon<PlatformMgr>
             if (b_paid)
             {
                 SingleTon<GuiMgr>.inst.UpdateAndNoticeReward(sidr.item_id, sidr.n_item_value);
+                FindObjectOfType<StorePanel>().UpdateShopItemOwnItemValue();
             }
             else
             {

@@ -237,8 +237,8 @@ public class StorePanel : PanelBase
 
 		if (sidr.cost_id == COST_ID.Cash)
 		{
-			// Cash purchases return here and never reach the owned-count update below. This method
-			// does not grant them.
+			// Cash purchases return here: the purchase's answer grants them and updates the owned
+			// counts.
 			SingleTon<PlatformMgr>.inst.BuyProduct(sidr);
 			return;
 		}

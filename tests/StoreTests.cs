@@ -94,6 +94,10 @@ public class StoreTests
         World.Tap("tbtn_diamond", "OnClick");
         Assert.Equal(STORE_PANEL_TAB.diamond, sp.m_focus_tab);
         Assert.True(World.Shown("tbv_diamond") && !World.Shown("tbv_cash"));
+
+        World.Tap("tbtn_cash", "OnClick");
+        Assert.True(World.Shown("tbv_cash") && !World.Shown("tbv_diamond"));
+        Assert.Equal("True,False,False", string.Join(",", sp.m_l_tbtns.Select(t => t.value)));
     }
 
     [Fact]
@@ -155,6 +159,7 @@ public class StoreTests
         Assert.Equal("60,0,0,0", Counts());
         Assert.Equal("panel_store", World.Panels());
         Assert.Equal("Diamond Lv.1", World.Labels("hud_notice"));
+        Assert.Equal("60|60|60|60|60|60", World.Labels("lbl_own_value"));
     }
 
     static PopupDlgMgr Popup { get { return PopupDlgMgr.inst; } }

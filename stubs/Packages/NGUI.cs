@@ -1,6 +1,7 @@
 // Stand-in for NGUI (the UI package): the widgets, button, toggle, grid, follow target, typewriter,
 // event delegates and the alpha tween that the game calls. Written for this project from its
-// callers; widgets draw nothing.
+// callers; widgets draw nothing. Toggles of one group (group != 0) keep one on: switching one on
+// switches the others off, and a click on the lit one does nothing.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,6 +49,7 @@ public class UIToggle : MonoBehaviour
 {
     public static UIToggle current;
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    public int group;
     bool m_b_value;
 
     /// <summary>A change executes onChange with current set to this toggle.</summary>
@@ -58,6 +60,9 @@ public class UIToggle : MonoBehaviour
         {
             if (m_b_value == value) return;
             m_b_value = value;
+            if (value && group != 0)
+                foreach (UIToggle other in FindObjectsOfType<UIToggle>())
+                    if (other != this && other.group == group) other.value = false;
             UIToggle prev = current;
             current = this;
             EventDelegate.Execute(onChange);
@@ -67,7 +72,7 @@ public class UIToggle : MonoBehaviour
 
     void OnClick()
     {
-        if (enabled) value = !value;
+        if (enabled && !(group != 0 && value)) value = !value;
     }
 }
 
