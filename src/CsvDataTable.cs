@@ -23,19 +23,18 @@ public abstract class CsvDataTable : MonoBehaviour
 		// Clears first, so reloading replaces the rows instead of appending to them.
 		Init() ;
 		
-		StreamReader sr = new System.IO.StreamReader( Application.dataPath + "/Data/" + fileName ) ;
-		
-		// Drops the header line without checking it.
-		sr.ReadLine() ;
-
-		while( !sr.EndOfStream )
+		using( StreamReader sr = new System.IO.StreamReader( Application.dataPath + "/Data/" + fileName ) )
 		{
-			string line = sr.ReadLine();
-			string[] arr_line = line.Split( CSV_SEP ) ;
-			AddValue( arr_line ) ;
+			// Drops the header line without checking it.
+			sr.ReadLine() ;
+
+			while( !sr.EndOfStream )
+			{
+				string line = sr.ReadLine();
+				string[] arr_line = line.Split( CSV_SEP ) ;
+				AddValue( arr_line ) ;
+			}
 		}
-		
-		sr.Close() ;
 	}
 
 	public void Save()

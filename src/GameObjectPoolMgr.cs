@@ -112,6 +112,14 @@ public class GameObjectPoolMgr : SingleTon<GameObjectPoolMgr>
             if (!m_d_prefabs.ContainsKey(name))
             {
                 UnityEngine.Object objPrefab = UnityEngine.Resources.Load("ExportedAssets/" + name);
+
+                if (objPrefab == null)
+                {
+                    Debug.LogError("There is no resource, name : " + name);
+
+                    return null;
+                }
+
                 m_d_prefabs.Add(name, objPrefab);
             }
 

@@ -35,12 +35,19 @@ public class ItemMgr : SingleTon<ItemMgr> {
 
         if (f_duration > 0.0f)
         {
-            SingleTon<GameObjectPoolMgr>.inst.Despawn(go_item, f_duration);
+            // Runs on the item, so a pickup's despawn ends it.
+            pk.StartCoroutine(CoDestroyItem(go_item, f_duration));
         }
 
         m_l_active_items.Add(go_item);
 
         return go_item;
+    }
+
+    System.Collections.IEnumerator CoDestroyItem(GameObject go_item, float f_duration)
+    {
+        yield return new WaitForSeconds(f_duration);
+        DestoryItem(go_item);
     }
 
     public void DestoryItem(GameObject go_item)

@@ -108,6 +108,10 @@ public class PopupDlgMgr : SingleTon<PopupDlgMgr> {
 		m_lbl_msg.text = string.Empty;
 		m_popupinfos.Pop();
 		gameObject.SetActive(false);
+		// The entry below, if any, is shown again.
+		if (m_popupinfos.Count > 0) {
+			ShowDlg();
+		}
 	}
 
 	void ShowCommonComponents() {

@@ -63,6 +63,8 @@ public class SkillBase : MonoBehaviour {
 		// Reset so a reused emitter starts empty and ready to fire.
 		m_l_targets.Clear();
 		m_b_iscooled = true;
+		// A pending cooldown end of the last use would cut a reused emitter's next cooldown short.
+		CancelInvoke("InitCoolTime");
 	}
 
 	protected virtual void InitCoolTime ()

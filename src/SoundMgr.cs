@@ -77,9 +77,9 @@ public class SoundMgr : SingleTon<SoundMgr> {
 		MasterAudio.StopPlaylist();
 	}
 
-	public void FadeOutBgm ()
+	public void FadeOutBgm (float f_fade_time = 1f)
 	{
-		MasterAudio.ResumeAllPlaylists();
+		MasterAudio.FadeAllPlaylistsToVolume(0f, f_fade_time);
 	}
 
 	public void Close ()

@@ -86,11 +86,12 @@ public class StoryEngine : MonoBehaviour
 
     public void Close()
     {
+        // Resources first: DestroyCharacter needs the map type.
+        CloseResources();
         m_map_type = MapMgr.MAP_TYPE.NONE;
         m_n_idx = 0;
         l_stories.Clear();
         m_act_on_complete = null;
-        CloseResources();
     }
 
     public void CloseResources()
@@ -207,6 +208,10 @@ public class StoryEngine : MonoBehaviour
                 go_appear = CreateChar(CHAR_ROLE.Player, v3_pos, v3_rot);
             }
         }
+
+        // A reused actor may have been deactivated by a disappear row.
+        if (go_appear != null)
+            go_appear.SetActive(true);
     }
 
     void _ProcessStoryElementDisappearCharacter(StoryElement se)

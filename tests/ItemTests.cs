@@ -69,6 +69,7 @@ public class ItemTests
         World.Wait(0.5f);
         Assert.False(go.activeSelf);
         Assert.False(hud.activeSelf);
+        Assert.False(Tracked(go));
     }
 
     [Fact]

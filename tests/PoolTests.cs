@@ -128,6 +128,11 @@ public class PoolTests
         Assert.Equal("snd_bgm_intro", MasterAudio.playlistClip);
         World.Wait(0.5f);
         Assert.Equal("snd_bgm_lobby", MasterAudio.playlistClip);
+        snd.FadeOutBgm();
+        World.Wait(0.5f);
+        Assert.InRange(MasterAudio.PlaylistsVolume, 0.4f, 0.6f);
+        World.Wait(0.6f);
+        Assert.Equal(0f, MasterAudio.PlaylistsVolume);
 
         snd.PlaySound("snd_d", 0.5f);
         Assert.DoesNotContain("snd_d", MasterAudio.playingSounds);

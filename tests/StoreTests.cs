@@ -313,11 +313,16 @@ public class StoreTests
 
         World.Tap("popup_dlg", "OnBtnNo");
         World.Wait(0.5f);
+        Assert.Equal("a btn_ok", Dlg());
         Popup.ShowOkDlg("c", () => log += "c");
         Assert.Equal("c btn_ok", Dlg());
         World.Tap("popup_dlg", "OnBtnOk");
         World.Wait(0.5f);
+        Assert.Equal("a btn_ok", Dlg());
+        World.Tap("popup_dlg", "OnBtnOk");
+        World.Wait(0.5f);
 
-        Assert.Equal("bnc", log);
+        Assert.Equal("bnca", log);
+        Assert.Equal("panel_lobby_home", World.Panels());
     }
 }

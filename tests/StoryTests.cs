@@ -143,4 +143,23 @@ public class StoryTests
         engine.PlayNext();
         Assert.Equal(1, n_completed);
     }
+
+    [Fact]
+    public void AnActorAppearsAgainAfterADisappearRowAndCloseDestroysIt()
+    {
+        World.Boot();
+        StoryDataTable table = DbMgr.inst.gameObject.GetComponent<StoryDataTable>();
+        foreach (string r in new[] { "APPEAR_CHAR", "DISAPPEAR_CHAR", "APPEAR_CHAR", "SPEECH" }) table.AddValue(new[] { "99", "NONE", r, "PLAYER", "", r == "SPEECH" ? "STORY_END_1" : "0,0,0", "0,0,0", "" });
+        MapMgr.inst.ShowMap(MapMgr.MAP_TYPE.StoryMap);
+        StoryEngine engine = new GameObject("story").AddComponent<StoryEngine>();
+        engine.Open(STORY_CONTENT_TYPE.NONE, MapMgr.MAP_TYPE.StoryMap);
+
+        engine.PlayNext();
+        GameObject player = InfoCharacterMgr.inst.GetCharacter(CHAR_ROLE.Player);
+        Assert.True(player.activeSelf);
+
+        engine.Close();
+        Assert.Null(InfoCharacterMgr.inst.GetCharacter(CHAR_ROLE.Player));
+        Assert.False(player.activeSelf);
+    }
 }

@@ -1,6 +1,6 @@
 // Stand-in for MasterAudio (the sound package). Sound is a device: this plays nothing. It keeps
-// what plays, the playlist clip, volumes and mutes so they can be read back, and logs each call.
-// Every sound stands on the one effect bus. Written for this project from its callers.
+// what plays, the playlist clip, volumes, fades and mutes so they can be read back, and logs each
+// call. Every sound stands on the one effect bus. Written for this project from its callers.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +10,7 @@ public static class MasterAudio
     public static List<string> pausedSounds = new List<string>();
     public static string playlistClip;
     static float s_f_playlist_volume = 1f;
+    static float s_f_fade_from = 1f, s_f_fade_to = 1f, s_f_fade_start, s_f_fade_time;
     static bool s_b_playlists_muted;
     static Dictionary<string, float> s_d_bus_volumes = new Dictionary<string, float>();
     static List<string> s_l_muted_buses = new List<string>();
@@ -20,6 +21,8 @@ public static class MasterAudio
         pausedSounds.Clear();
         playlistClip = null;
         s_f_playlist_volume = 1f;
+        s_f_fade_from = s_f_fade_to = 1f;
+        s_f_fade_time = 0f;
         s_b_playlists_muted = false;
         s_d_bus_volumes.Clear();
         s_l_muted_buses.Clear();
@@ -72,10 +75,19 @@ public static class MasterAudio
         playlistClip = null;
     }
 
-    /// <summary>Nothing pauses the playlist here, so there is nothing to resume.</summary>
-    public static void ResumeAllPlaylists()
+    /// <summary>The playlists' own volume goes linearly to the target over the fade time.</summary>
+    public static void FadeAllPlaylistsToVolume(float targetVolume, float fadeTime)
     {
-        Debug.Log("MasterAudio: resume playlists");
+        Debug.Log("MasterAudio: fade playlists to " + targetVolume + " over " + fadeTime);
+        s_f_fade_from = PlaylistsVolume;
+        s_f_fade_to = targetVolume;
+        s_f_fade_start = Time.time;
+        s_f_fade_time = fadeTime;
+    }
+
+    public static float PlaylistsVolume
+    {
+        get { return s_f_fade_from + (s_f_fade_to - s_f_fade_from) * (s_f_fade_time <= 0f ? 1f : Mathf.Clamp01((Time.time - s_f_fade_start) / s_f_fade_time)); }
     }
 
     public static void StopBus(string busName)

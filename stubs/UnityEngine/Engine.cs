@@ -243,11 +243,11 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(Component owner)
+        internal static void StopCoroutines(Component owner, string invoke = null)
         {
             foreach (Coroutine co in s_l_coroutines)
             {
-                if (ReferenceEquals(co.m_owner, owner)) co.m_b_done = true;
+                if (ReferenceEquals(co.m_owner, owner) && (invoke == null || co.m_str_invoke == invoke)) co.m_b_done = true;
             }
         }
 

@@ -308,7 +308,14 @@ namespace UnityEngine
         /// <summary>Calls the named method, private ones included, time seconds later.</summary>
         public void Invoke(string methodName, float time)
         {
-            StartCoroutine(CoInvoke(methodName, time));
+            Coroutine co = StartCoroutine(CoInvoke(methodName, time));
+            if (co != null) co.m_str_invoke = methodName;
+        }
+
+        /// <summary>Drops the pending invokes of the named method.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            Engine.StopCoroutines(this, methodName);
         }
 
         IEnumerator CoInvoke(string methodName, float time)
@@ -344,5 +351,6 @@ namespace UnityEngine
         internal float m_f_wake_time;
         internal int m_n_wait_frame;
         internal bool m_b_done;
+        internal string m_str_invoke;
     }
 }
