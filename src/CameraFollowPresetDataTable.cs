@@ -89,7 +89,7 @@ public class CameraFollowPresetDataTable : CsvDataTable
 		// int.Parse throws on an empty or non-numeric field, which stops the load with only the
 		// earlier rows added.
 		item.n_id = int.Parse( arr_line[0] ) ;
-		item.preset_name = arr_line[1].ToString() ;
+		item.preset_name = arr_line[1] ;
 		item.n_pos_offset_x = int.Parse( arr_line[2] ) ;
 		item.n_pos_offset_y = int.Parse( arr_line[3] ) ;
 		item.n_pos_offset_z = int.Parse( arr_line[4] ) ;

@@ -159,24 +159,24 @@ public class CharStatBaseDataTable : CsvDataTable
 		item.desc = arr_line[2] ;
 		// Each value is parsed as int before it is masked, so a blank or fractional cell such as
 		// "2.5" throws. Unused skill slots need an explicit number such as -1.
-		item.n_ap = (ObscuredInt)int.Parse( arr_line[3] ) ;
-		item.n_dp = (ObscuredInt)int.Parse( arr_line[4] ) ;
-		item.n_hp = (ObscuredInt)int.Parse( arr_line[5] ) ;
-		item.n_cpr = (ObscuredInt)int.Parse( arr_line[6] ) ;
-		item.n_ms = (ObscuredInt)int.Parse( arr_line[7] ) ;
-		item.n_chase_range_r = (ObscuredInt)int.Parse( arr_line[8] ) ;
-		item.n_avoidance_rate = (ObscuredInt)int.Parse( arr_line[9] ) ;
-		item.n_skill_cooltime = (ObscuredInt)int.Parse( arr_line[10] ) ;
-		item.n_skill_range_x = (ObscuredInt)int.Parse( arr_line[11] ) ;
-		item.n_skill_range_z = (ObscuredInt)int.Parse( arr_line[12] ) ;
-		item.n_skill_cc_time = (ObscuredInt)int.Parse( arr_line[13] ) ;
-		item.n_skill_ready_time = (ObscuredInt)int.Parse( arr_line[14] ) ;
-		item.n_skill_1_id = (ObscuredInt)int.Parse( arr_line[15] ) ;
-		item.n_skill_2_id = (ObscuredInt)int.Parse( arr_line[16] ) ;
-		item.n_skill_3_id = (ObscuredInt)int.Parse( arr_line[17] ) ;
-		item.n_skill_1_id_when_boss = (ObscuredInt)int.Parse( arr_line[18] ) ;
-		item.n_skill_2_id_when_boss = (ObscuredInt)int.Parse( arr_line[19] ) ;
-		item.n_skill_3_id_when_boss = (ObscuredInt)int.Parse( arr_line[20] ) ;
+		item.n_ap = int.Parse( arr_line[3] ) ;
+		item.n_dp = int.Parse( arr_line[4] ) ;
+		item.n_hp = int.Parse( arr_line[5] ) ;
+		item.n_cpr = int.Parse( arr_line[6] ) ;
+		item.n_ms = int.Parse( arr_line[7] ) ;
+		item.n_chase_range_r = int.Parse( arr_line[8] ) ;
+		item.n_avoidance_rate = int.Parse( arr_line[9] ) ;
+		item.n_skill_cooltime = int.Parse( arr_line[10] ) ;
+		item.n_skill_range_x = int.Parse( arr_line[11] ) ;
+		item.n_skill_range_z = int.Parse( arr_line[12] ) ;
+		item.n_skill_cc_time = int.Parse( arr_line[13] ) ;
+		item.n_skill_ready_time = int.Parse( arr_line[14] ) ;
+		item.n_skill_1_id = int.Parse( arr_line[15] ) ;
+		item.n_skill_2_id = int.Parse( arr_line[16] ) ;
+		item.n_skill_3_id = int.Parse( arr_line[17] ) ;
+		item.n_skill_1_id_when_boss = int.Parse( arr_line[18] ) ;
+		item.n_skill_2_id_when_boss = int.Parse( arr_line[19] ) ;
+		item.n_skill_3_id_when_boss = int.Parse( arr_line[20] ) ;
 		
 		items.Add( item ) ;
 	}

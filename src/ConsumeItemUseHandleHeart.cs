@@ -17,7 +17,7 @@ public class ConsumeItemUseHandleHeart : ConsumeItemUseHandleBase
 
         int n_level = SingleTon<GlobalApp>.inst.GetOwnClassItemLevel(ITEM_ID.Consume_Heart);
 
-        int n_base_hp = (int)SingleTon<DbMgr>.inst.GetCharStatBaseDataRowByCharID(0, 1).n_hp;
+        int n_base_hp = SingleTon<DbMgr>.inst.GetCharStatBaseDataRowByCharID(0, 1).n_hp;
 
         int hp_plus = SingleTon<DbMgr>.inst.GetRelStatHp(n_base_hp, n_level) / 2;
 

@@ -18,7 +18,7 @@ public class ConsumeItemUseHandleLightning : ConsumeItemUseHandleBase
 
         int n_level = SingleTon<GlobalApp>.inst.GetOwnClassItemLevel(ITEM_ID.Consume_Lightning);
 
-        int n_base_ap = (int)SingleTon<DbMgr>.inst.GetCharStatBaseDataRowByCharID(0, 1).n_ap;
+        int n_base_ap = SingleTon<DbMgr>.inst.GetCharStatBaseDataRowByCharID(0, 1).n_ap;
 
         // Damage is twice the level-scaled AP of base stat row (0, 1). For example, a scaled AP of
         // 40 gives 80.

@@ -101,7 +101,7 @@ public class GlobalApp : SingleTon<GlobalApp>
     {
         OwnObjectItem ooi = new OwnObjectItem();
         ooi.item_id = item_id;
-        ooi.n_level = n_level > 0 ? n_level : Mathf.Clamp((int)m_n_cur_stage_number, 1, int.MaxValue);
+        ooi.n_level = n_level > 0 ? n_level : Mathf.Clamp(m_n_cur_stage_number, 1, int.MaxValue);
 
         string uid = "uid_" + (++m_n_last_uid);
         m_d_object_items.Add(uid, ooi);

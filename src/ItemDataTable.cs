@@ -131,17 +131,17 @@ public class ItemDataTable : CsvDataTable
 		item.name = arr_line[3] ;
 		item.desc_locale = arr_line[4] ;
 		// Every numeric column must be filled. An empty cell throws rather than reading as 0.
-		item.n_rarity = (ObscuredInt)int.Parse( arr_line[5] ) ;
-		item.n_cooltime = (ObscuredInt)int.Parse( arr_line[6] ) ;
-		item.n_req_char_lv = (ObscuredInt)int.Parse( arr_line[7] ) ;
-		item.n_ap = (ObscuredInt)int.Parse( arr_line[8] ) ;
-		item.n_dp = (ObscuredInt)int.Parse( arr_line[9] ) ;
-		item.n_hp = (ObscuredInt)int.Parse( arr_line[10] ) ;
-		item.n_cpr = (ObscuredInt)int.Parse( arr_line[11] ) ;
-		item.n_ms = (ObscuredInt)int.Parse( arr_line[12] ) ;
-		item.n_chase_range_r = (ObscuredInt)int.Parse( arr_line[13] ) ;
-		item.n_avoidance_rate = (ObscuredInt)int.Parse( arr_line[14] ) ;
-		item.n_sell_price = (ObscuredInt)int.Parse( arr_line[15] ) ;
+		item.n_rarity = int.Parse( arr_line[5] ) ;
+		item.n_cooltime = int.Parse( arr_line[6] ) ;
+		item.n_req_char_lv = int.Parse( arr_line[7] ) ;
+		item.n_ap = int.Parse( arr_line[8] ) ;
+		item.n_dp = int.Parse( arr_line[9] ) ;
+		item.n_hp = int.Parse( arr_line[10] ) ;
+		item.n_cpr = int.Parse( arr_line[11] ) ;
+		item.n_ms = int.Parse( arr_line[12] ) ;
+		item.n_chase_range_r = int.Parse( arr_line[13] ) ;
+		item.n_avoidance_rate = int.Parse( arr_line[14] ) ;
+		item.n_sell_price = int.Parse( arr_line[15] ) ;
 		
 		items.Add( item ) ;
 	}

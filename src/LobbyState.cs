@@ -25,7 +25,7 @@ public class LobbyState : GameStateBase
         SingleTon<MapMgr>.inst.ShowMap(MapMgr.MAP_TYPE.HeroMap);
         SingleTon<CameraMgr>.inst.SetMainCamera(MapMgr.MAP_TYPE.HeroMap, null);
         
-        m_info_character = SingleTon<InfoCharacterMgr>.inst.CreatePlayerOnLobby((int)SingleTon<GlobalApp>.inst.m_lsd.n_user_level);
+        m_info_character = SingleTon<InfoCharacterMgr>.inst.CreatePlayerOnLobby(SingleTon<GlobalApp>.inst.m_lsd.n_user_level);
         
         // Resets the run. StageState.OnEnter increments the stage number first, so the next stage
         // opened is 1.
@@ -97,7 +97,7 @@ public class LobbyState : GameStateBase
         
         SingleTon<InfoCharacterMgr>.inst.DestroyCharacter(m_info_character);
         
-        m_info_character = SingleTon<InfoCharacterMgr>.inst.CreatePlayerOnLobby((int)SingleTon<GlobalApp>.inst.m_lsd.n_user_level);
+        m_info_character = SingleTon<InfoCharacterMgr>.inst.CreatePlayerOnLobby(SingleTon<GlobalApp>.inst.m_lsd.n_user_level);
         
         SingleTon<PlatformMgr>.inst.SubmitAchievement(SingleTon<GlobalApp>.inst.userLevel);
     }

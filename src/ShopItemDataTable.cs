@@ -92,9 +92,9 @@ public class ShopItemDataTable : CsvDataTable
 		item.name = arr_line[1] ;
 		item.n_tag = (StorePanel.STORE_ITEM_TAG)Enum.Parse( typeof( StorePanel.STORE_ITEM_TAG ), arr_line[2] ) ;
 		item.item_id = (ITEM_ID)Enum.Parse( typeof( ITEM_ID ), arr_line[3] ) ;
-		item.n_item_value = (ObscuredInt)int.Parse( arr_line[4] ) ;
+		item.n_item_value = int.Parse( arr_line[4] ) ;
 		item.cost_id = (COST_ID)Enum.Parse( typeof( COST_ID ), arr_line[5] ) ;
-		item.n_cost_value = (ObscuredInt)int.Parse( arr_line[6] ) ;
+		item.n_cost_value = int.Parse( arr_line[6] ) ;
 		item.astore_key = arr_line[7] ;
 		item.item_desc_locale = arr_line[8] ;
 		item.nstore_key = arr_line[9] ;

@@ -226,7 +226,7 @@ public class SkillBase : MonoBehaviour {
 	{
 		FieldCharacterSystem src_fcs = m_go_src.GetComponent<FieldCharacterSystem>();
 		SkillDataRow skillDataRow = DbMgr.inst.GetSkillDataRow(m_n_id);
-		int n_ratio_applied_ap = src_fcs.GetApSum((int)skillDataRow.n_ap_ratio);
+		int n_ratio_applied_ap = src_fcs.GetApSum(skillDataRow.n_ap_ratio);
 
 		return n_ratio_applied_ap;
 	}
@@ -236,9 +236,9 @@ public class SkillBase : MonoBehaviour {
 		FieldCharacterSystem src_fcs = m_go_src.GetComponent<FieldCharacterSystem>();
 		SkillDataRow skillDataRow = DbMgr.inst.GetSkillDataRow(m_n_id);
 
-		// Ratios are percents and are truncated to int. For example, cool time 2.0 with ratio 150
+		// Ratios are whole percents. For example, cool time 2.0 with ratio 150
 		// gives 3.0 seconds.
-		return src_fcs.m_f_skill_cooltime * (int)skillDataRow.n_cooltime_ratio * 0.01f;
+		return src_fcs.m_f_skill_cooltime * skillDataRow.n_cooltime_ratio * 0.01f;
 	}
 
 	protected float GetRatioAppliedScaledRangeX()
@@ -246,7 +246,7 @@ public class SkillBase : MonoBehaviour {
 		FieldCharacterSystem src_fcs = m_go_src.GetComponent<FieldCharacterSystem>();
 		SkillDataRow skillDataRow = DbMgr.inst.GetSkillDataRow(m_n_id);
 
-		return src_fcs.m_f_skill_range_x * (int)skillDataRow.n_range_ratio_x * 0.01f;
+		return src_fcs.m_f_skill_range_x * skillDataRow.n_range_ratio_x * 0.01f;
 	}
 
 	protected float GetRatioAppliedScaledRangeZ()
@@ -254,7 +254,7 @@ public class SkillBase : MonoBehaviour {
 		FieldCharacterSystem src_fcs = m_go_src.GetComponent<FieldCharacterSystem>();
 		SkillDataRow skillDataRow = DbMgr.inst.GetSkillDataRow(m_n_id);
 
-		return src_fcs.m_f_skill_range_z * (int)skillDataRow.n_range_ratio_z * 0.01f;
+		return src_fcs.m_f_skill_range_z * skillDataRow.n_range_ratio_z * 0.01f;
 	}
 
 	public float GetRatioAppliedScaledReadyTime()
@@ -262,7 +262,7 @@ public class SkillBase : MonoBehaviour {
 		FieldCharacterSystem src_fcs = m_go_src.GetComponent<FieldCharacterSystem>();
 		SkillDataRow skillDataRow = DbMgr.inst.GetSkillDataRow(m_n_id);
 
-		return src_fcs.m_f_skill_ready_time * (int)skillDataRow.n_ready_time_ratio * 0.01f;
+		return src_fcs.m_f_skill_ready_time * skillDataRow.n_ready_time_ratio * 0.01f;
 	}
 
 	protected float GetRatioAppliedScaledCcTime()
@@ -270,6 +270,6 @@ public class SkillBase : MonoBehaviour {
 		FieldCharacterSystem src_fcs = m_go_src.GetComponent<FieldCharacterSystem>();
 		SkillDataRow skillDataRow = DbMgr.inst.GetSkillDataRow(m_n_id);
 		
-		return src_fcs.m_f_skill_cc_time * (int)skillDataRow.n_cc_time_ratio * 0.01f;
+		return src_fcs.m_f_skill_cc_time * skillDataRow.n_cc_time_ratio * 0.01f;
 	}
 }

@@ -86,12 +86,12 @@ public class SkillDataTable : CsvDataTable
 		item.n_id = int.Parse( arr_line[0] ) ;
 		item.name = arr_line[1] ;
 		item.prf_name = arr_line[2] ;
-		item.n_ap_ratio = (ObscuredInt)int.Parse( arr_line[3] ) ;
-		item.n_cooltime_ratio = (ObscuredInt)int.Parse( arr_line[4] ) ;
-		item.n_range_ratio_x = (ObscuredInt)int.Parse( arr_line[5] ) ;
-		item.n_range_ratio_z = (ObscuredInt)int.Parse( arr_line[6] ) ;
-		item.n_cc_time_ratio = (ObscuredInt)int.Parse( arr_line[7] ) ;
-		item.n_ready_time_ratio = (ObscuredInt)int.Parse( arr_line[8] ) ;
+		item.n_ap_ratio = int.Parse( arr_line[3] ) ;
+		item.n_cooltime_ratio = int.Parse( arr_line[4] ) ;
+		item.n_range_ratio_x = int.Parse( arr_line[5] ) ;
+		item.n_range_ratio_z = int.Parse( arr_line[6] ) ;
+		item.n_cc_time_ratio = int.Parse( arr_line[7] ) ;
+		item.n_ready_time_ratio = int.Parse( arr_line[8] ) ;
 		
 		items.Add( item ) ;
 	}

@@ -22,9 +22,9 @@ public class SkillMagicCallChar : SkillBase {
 
 	public override void Emit ()
 	{
-		int call_char_tid = DbMgr.inst.GetRandomStageEnemy((int)GlobalApp.inst.m_n_cur_stage_number); 
+		int call_char_tid = DbMgr.inst.GetRandomStageEnemy(GlobalApp.inst.m_n_cur_stage_number); 
 		// Stage number 0 or below still loads level 1.
-		int call_char_load_lv = System.Math.Max(1, (int)GlobalApp.inst.m_n_cur_stage_number);
+		int call_char_load_lv = System.Math.Max(1, GlobalApp.inst.m_n_cur_stage_number);
 		
 		base.Emit();
 

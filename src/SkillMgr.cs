@@ -7,7 +7,7 @@ public class SkillMgr : SingleTon<SkillMgr> {
 	/// </summary>
 	public GameObject CreateSkillEmitter (string str_name, Transform t_parent)
 	{
-		return GameObjectPoolMgr.inst.Spawn(str_name, Vector3.zero, Quaternion.identity, t_parent, true ) as GameObject;
+		return GameObjectPoolMgr.inst.Spawn(str_name, Vector3.zero, Quaternion.identity, t_parent, true );
 	}
 
 	public void DestroySkillEmitter (GameObject go_skill)

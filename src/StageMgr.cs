@@ -39,7 +39,7 @@ public class StageMgr : SingleTon<StageMgr>
         yield return new WaitForEndOfFrame();
         // 스테이지 레벨에 따라 eq 몬스터 세팅(일반몹, 보스몹 구분) 
         StageDataRow sdr = SingleTon<DbMgr>.inst.GetStageDataRow(
-                            (int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
+                            SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
         Debug.Log("Init stage level with, sdr.stagenum: " + sdr.n_boss_stage_num);
 
         /////////////////////////
@@ -55,7 +55,7 @@ public class StageMgr : SingleTon<StageMgr>
         MapPrefabInfo mpi = m_field_map.GetComponent<MapPrefabInfo>();
         
         int n_enemy_char_id = 0;
-        int n_cur_stage = (int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number;
+        int n_cur_stage = SingleTon<GlobalApp>.inst.m_n_cur_stage_number;
         // A boss stage only when the current stage number equals the row's boss stage number.
         m_b_boss = n_cur_stage == sdr.n_boss_stage_num;
         
@@ -150,7 +150,7 @@ public class StageMgr : SingleTon<StageMgr>
             // The boss uses its own level from the row, not the stage number.
             GameObject go_boss = SingleTon<FieldCharacterMgr>.inst.CreateCharacter(
                                                                     sdr.n_boss_char_id,
-                                                                    (int)sdr.n_boss_char_lv,
+                                                                    sdr.n_boss_char_lv,
                                                                     mpi.GetBossSpawnPt(),
                                                                     Quaternion.identity,
                                                                     CHAR_ROLE.Boss,

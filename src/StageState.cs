@@ -45,11 +45,11 @@ public class StageState : GameStateBase
         var boss_name = string.Empty;
         if (SingleTon<StageMgr>.inst.isBoss)
         {
-            var stage_row = SingleTon<DbMgr>.inst.GetStageDataRow((int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
+            var stage_row = SingleTon<DbMgr>.inst.GetStageDataRow(SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
             boss_name = SingleTon<LocaleMgr>.inst.Get(stage_row.name_locale);
         }
             
-        SingleTon<NoticeMgr>.inst.NoticeStageInfo(boss_name, (int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
+        SingleTon<NoticeMgr>.inst.NoticeStageInfo(boss_name, SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
         
         if (SingleTon<FieldCharacterMgr>.inst.GetCharacter(CHAR_ROLE.Santa))
         {
@@ -79,8 +79,8 @@ public class StageState : GameStateBase
             
             m_n_continue_reward = 0;
         }
-        SingleTon<GuiMgr>.inst.SetRewardGold((int)SingleTon<GlobalApp>.inst.m_n_cur_reward_gold);
-        SingleTon<GuiMgr>.inst.SetStageNum((int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
+        SingleTon<GuiMgr>.inst.SetRewardGold(SingleTon<GlobalApp>.inst.m_n_cur_reward_gold);
+        SingleTon<GuiMgr>.inst.SetStageNum(SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
         
         _OnCompleteStoryPlay();
     }
@@ -94,7 +94,7 @@ public class StageState : GameStateBase
         // re-entering this state moves on to the next stage.
         SingleTon<GlobalApp>.inst.m_n_cur_stage_number++;
         
-        SingleTon<StageMgr>.inst.Open((int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number, () => {   
+        SingleTon<StageMgr>.inst.Open(SingleTon<GlobalApp>.inst.m_n_cur_stage_number, () => {   
             // The load callback runs only after the loading screen has been hidden.
             SingleTon<GuiMgr>.inst.HideModalLoadingScreen(() => {
                 _OnLoadStageComplete();
@@ -119,7 +119,7 @@ public class StageState : GameStateBase
     {
         // The current reward is buffered for the countdown. The buffer is cleared at the end of
         // the countdown callback.
-        SingleTon<GlobalApp>.inst.bufferedCurRewardGold = (int)SingleTon<GlobalApp>.inst.m_n_cur_reward_gold;
+        SingleTon<GlobalApp>.inst.bufferedCurRewardGold = SingleTon<GlobalApp>.inst.m_n_cur_reward_gold;
 
         SingleTon<NoticeMgr>.inst.NoticeCountDown(DURATION_FOR_WAITING_WIN_DLG, () => {
             
@@ -127,14 +127,14 @@ public class StageState : GameStateBase
             
             // After the last boss stage there is no continue prompt. Setting winLastBossStage
             // makes LobbyState redirect to the epilogue until it has been seen.
-            if (SingleTon<DbMgr>.inst.IsLastBossStage((int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number))
+            if (SingleTon<DbMgr>.inst.IsLastBossStage(SingleTon<GlobalApp>.inst.m_n_cur_stage_number))
             {
                 SingleTon<GlobalApp>.inst.winLastBossStage = true;
                 OnBtnStopStage();
             }
             else
             {
-                var n_continue_reward = SingleTon<DbMgr>.inst.GetContinueReward((int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
+                var n_continue_reward = SingleTon<DbMgr>.inst.GetContinueReward(SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
                 var str_conitnue_msg = string.Format(SingleTon<LocaleMgr>.inst.Get("Continue???"), n_continue_reward);
                 
                 SingleTon<PopupDlgMgr>.inst.ShowYesNoDlg(str_conitnue_msg, OnBtnContinueStage, OnBtnStopStage);
@@ -165,7 +165,7 @@ public class StageState : GameStateBase
         {
             // Keeps the highest stage won as the best stage. LobbyState's reward prompts require
             // it to be at least 6.
-            SingleTon<GlobalApp>.inst.userBestStageNum = Mathf.Max(SingleTon<GlobalApp>.inst.userBestStageNum, (int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
+            SingleTon<GlobalApp>.inst.userBestStageNum = Mathf.Max(SingleTon<GlobalApp>.inst.userBestStageNum, SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
             
             m_battle_result = BATTLE_RESULT.WIN;
             StartCoroutine(CoShowContinueDlg());
@@ -181,7 +181,7 @@ public class StageState : GameStateBase
     {
         // Set before re-entering so that _OnLoadStageComplete adds it to the reward. It uses the
         // same lookup as the amount shown in the continue dialog.
-        m_n_continue_reward = SingleTon<DbMgr>.inst.GetContinueReward((int)SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
+        m_n_continue_reward = SingleTon<DbMgr>.inst.GetContinueReward(SingleTon<GlobalApp>.inst.m_n_cur_stage_number);
         // Re-enters StageState itself, which runs OnLeave and then OnEnter again.
         SingleTon<GameStateMgr>.inst.ForwardState(GAME_STATE_TYPE.StageState, true);
     }

@@ -135,7 +135,7 @@ public class StorePanel : PanelBase
 
 			goStoreScrollItem.name += "_" + cnt.ToString();
 			
-			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, (int)sidr.n_item_value, sidr.cost_id, (int)sidr.n_cost_value, this);
+			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, sidr.n_item_value, sidr.cost_id, sidr.n_cost_value, this);
 			
 			m_grd_cash.AddChild(goStoreScrollItem.transform);
 		}
@@ -159,7 +159,7 @@ public class StorePanel : PanelBase
 
 			goStoreScrollItem.name += "_" + cnt.ToString();
 			
-			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, (int)sidr.n_item_value, sidr.cost_id, (int)sidr.n_cost_value, this);
+			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, sidr.n_item_value, sidr.cost_id, sidr.n_cost_value, this);
 			
 			m_grd_diamond.AddChild(goStoreScrollItem.transform);
 		}
@@ -178,7 +178,7 @@ public class StorePanel : PanelBase
 			
 			goStoreScrollItem.name += "_" + cnt.ToString();
 			
-			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, (int)sidr.n_item_value, sidr.cost_id, (int)sidr.n_cost_value, this);
+			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, sidr.n_item_value, sidr.cost_id, sidr.n_cost_value, this);
 			
 			m_grd_diamond.AddChild(goStoreScrollItem.transform);
 		}
@@ -202,7 +202,7 @@ public class StorePanel : PanelBase
 			
 			goStoreScrollItem.name += "_" + cnt.ToString();
 			
-			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, (int)sidr.n_item_value, sidr.cost_id, (int)sidr.n_cost_value, this);
+			storeSitem.Open(sidr.n_id, sidr.n_tag, sidr.item_id, cnt, sidr.n_item_value, sidr.cost_id, sidr.n_cost_value, this);
 			
 			m_grd_gold.AddChild(goStoreScrollItem.transform);
 		}
@@ -246,13 +246,13 @@ public class StorePanel : PanelBase
 		{
 			int own_dia_cnt = SingleTon<GlobalApp>.inst.GetOwnClassItemValue(ITEM_ID.Wealth_Diamond);
 
-			if (own_dia_cnt < (int)sidr.n_cost_value)
+			if (own_dia_cnt < sidr.n_cost_value)
 			{
 				SingleTon<PopupDlgMgr>.inst.ShowOkDlg(SingleTon<LocaleMgr>.inst.Get("LackOfDiamond"));
 				return;
 			}
 
-			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Diamond, -(int)sidr.n_cost_value);
+			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Diamond, -sidr.n_cost_value);
 			
 			SingleTon<GuiMgr>.inst.UpdateItemCnt(ITEM_ID.Wealth_Diamond, cnt);
 		}
@@ -260,7 +260,7 @@ public class StorePanel : PanelBase
 		{
 			int own_gold_cnt = SingleTon<GlobalApp>.inst.GetOwnClassItemValue(ITEM_ID.Wealth_Gold);
 			
-			if (own_gold_cnt < (int)sidr.n_cost_value)
+			if (own_gold_cnt < sidr.n_cost_value)
 			{
 				SingleTon<PopupDlgMgr>.inst.ShowOkDlg(SingleTon<LocaleMgr>.inst.Get("LackOfGold"));
 				return;
@@ -276,13 +276,13 @@ public class StorePanel : PanelBase
 
 			// The gold balance and cap checks above both pass before any value changes, so a
 			// refused purchase leaves every count untouched. The cost is then taken off.
-			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Gold, -(int)sidr.n_cost_value);
+			int cnt = SingleTon<GlobalApp>.inst.AddOwnClassItemValue(ITEM_ID.Wealth_Gold, -sidr.n_cost_value);
 			
 			SingleTon<GuiMgr>.inst.UpdateItemCnt(ITEM_ID.Wealth_Gold, cnt);
 		}
 
 		// 구입 완료 후 보유 수량 업데이트
-		SingleTon<GuiMgr>.inst.UpdateItemCnt(sidr.item_id, SingleTon<GlobalApp>.inst.AddOwnClassItemValue(sidr.item_id, (int)sidr.n_item_value));
+		SingleTon<GuiMgr>.inst.UpdateItemCnt(sidr.item_id, SingleTon<GlobalApp>.inst.AddOwnClassItemValue(sidr.item_id, sidr.n_item_value));
 
 		UpdateShopItemOwnItemValue();
 	}
