@@ -17,33 +17,30 @@ public class ConsumeItemUseHandleCallpriest : ConsumeItemUseHandleBase
 
         int n_level = SingleTon<GlobalApp>.inst.GetOwnClassItemLevel(ITEM_ID.Consume_Callpriest);
 
-        int priest_test = n_level;
-
-        l_args.Add(priest_test);
+        l_args.Add(n_level);
 
         return l_args.ToArray();
     }
 
     public new static string GetItemDesc()
     {
-        int priest_test = (int)ConsumeItemUseHandleCallpriest.GetArgs()[0];
+        int n_level = (int)ConsumeItemUseHandleCallpriest.GetArgs()[0];
 
         string str = SingleTon<DbMgr>.inst.GetConsumeItemDesc(ITEM_ID.Consume_Callpriest);
 
-        str = string.Format(str, priest_test);
+        str = string.Format(str, n_level);
 
         return str;
     }
 
     public override void OnUseConsumeItem()
     {
-        // The item level serves as the tweak key, and the returned tweak value is used as the
-        // priest character id.
-        int n_priest_id = SingleTon<DbMgr>.inst.GetTweakInt((int)ConsumeItemUseHandleCallpriest.GetArgs()[0]);
+        // The item level, tweaked, is the priest's level.
+        int n_priest_level = SingleTon<DbMgr>.inst.GetTweakInt((int)ConsumeItemUseHandleCallpriest.GetArgs()[0]);
 
         GameObject player = SingleTon<FieldCharacterMgr>.inst.m_player;
 
-        string prefab_postfix = SingleTon<DbMgr>.inst.GetPriestPrefabName(n_priest_id);
+        string priest_prf_name = SingleTon<DbMgr>.inst.GetPriestPrefabName(n_priest_level);
 
         // A dead player spawns no helper. The lookups above still run before this check.
         if (player == null)
@@ -53,7 +50,7 @@ public class ConsumeItemUseHandleCallpriest : ConsumeItemUseHandleBase
         }
 
         // The helper spawns as an ally on a navmesh point found within 1.0 of the player.
-        GameObject go = SingleTon<FieldCharacterMgr>.inst.CreateCharacterWithSide(43, n_priest_id, SingleTon<DbMgr>.inst.GetNearNavMeshPos(player.transform.position, 1.0f), Quaternion.identity, CHAR_SIDE.Ally, prefab_postfix);
+        GameObject go = SingleTon<FieldCharacterMgr>.inst.CreateCharacterWithSide(43, n_priest_level, SingleTon<DbMgr>.inst.GetNearNavMeshPos(player.transform.position, 1.0f), Quaternion.identity, CHAR_SIDE.Ally, priest_prf_name);
 
         SingleTon<EffectMgr>.inst.PlayEffect("eff_spawn_light", Vector3.zero, go.transform);
 

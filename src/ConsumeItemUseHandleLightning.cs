@@ -52,8 +52,8 @@ public class ConsumeItemUseHandleLightning : ConsumeItemUseHandleBase
         // Both argument lists are built once. Each ToArray call gives every affect its own array.
         List<object> l_args = new List<object>();
         l_args.Add(ap_value);
-        List<object> l_args1 = new List<object>();
-        l_args1.Add(f_cc_time);
+        List<object> l_cc_args = new List<object>();
+        l_cc_args.Add(f_cc_time);
 
         foreach (GameObject go in SingleTon<FieldCharacterMgr>.inst.m_l_active_enemies)
         {
@@ -69,7 +69,7 @@ public class ConsumeItemUseHandleLightning : ConsumeItemUseHandleBase
 
                 SingleTon<AffectMgr>.inst.CreateAffect("affect_damage", player, go, l_args.ToArray());
 
-                SingleTon<AffectMgr>.inst.CreateAffect("affect_hitback_cc", player, go, l_args1.ToArray(), f_cc_time);
+                SingleTon<AffectMgr>.inst.CreateAffect("affect_hitback_cc", player, go, l_cc_args.ToArray(), f_cc_time);
 
             }
         }

@@ -53,23 +53,23 @@ public class StageDataTable : CsvDataTable
         
         foreach (var row in items)
         {
-            var j_arr = new string[headers.Length];
-            j_arr[0] = row.n_id.ToString();
-            j_arr[1] = row.n_boss_stage_num.ToString();
-            j_arr[2] = row.name_locale;
-            j_arr[3] = row.desc_locale;
-            j_arr[4] = row.stage_icon_name;
-            j_arr[5] = row.n_enemy_1_min_char_id.ToString();
-            j_arr[6] = row.n_enemy_1_max_char_id.ToString();
-            j_arr[7] = row.n_enemy_2_min_char_id.ToString();
-            j_arr[8] = row.n_enemy_2_max_char_id.ToString();
-            j_arr[9] = row.n_enemy_3_min_char_id.ToString();
-            j_arr[10] = row.n_enemy_3_max_char_id.ToString();
-            j_arr[11] = row.n_boss_char_id.ToString();
-            j_arr[12] = row.n_boss_char_lv.ToString();
-            j_arr[13] = row.map_prf_name;
+            var arr_value = new string[headers.Length];
+            arr_value[0] = row.n_id.ToString();
+            arr_value[1] = row.n_boss_stage_num.ToString();
+            arr_value[2] = row.name_locale;
+            arr_value[3] = row.desc_locale;
+            arr_value[4] = row.stage_icon_name;
+            arr_value[5] = row.n_enemy_1_min_char_id.ToString();
+            arr_value[6] = row.n_enemy_1_max_char_id.ToString();
+            arr_value[7] = row.n_enemy_2_min_char_id.ToString();
+            arr_value[8] = row.n_enemy_2_max_char_id.ToString();
+            arr_value[9] = row.n_enemy_3_min_char_id.ToString();
+            arr_value[10] = row.n_enemy_3_max_char_id.ToString();
+            arr_value[11] = row.n_boss_char_id.ToString();
+            arr_value[12] = row.n_boss_char_lv.ToString();
+            arr_value[13] = row.map_prf_name;
             
-            content.Add(j_arr);
+            content.Add(arr_value);
         }
         
         return content;

@@ -76,16 +76,16 @@ public class StageMgr : SingleTon<StageMgr>
             int n_cnt = UnityEngine.Random.Range(3, 5); // Min 포함, Max 미포함.
             for(int i=0; i<n_cnt; ++i) {
                 // Cycles through the three enemy groups. With 4 enemies the groups are 1, 2, 3, 1.
-                int n_seed = i % 3;
+                int n_group = i % 3;
                 int n_enemy_min_char_id = 0;
                 int n_enemy_max_char_id = 0;
-                if (n_seed == 0) {
+                if (n_group == 0) {
                     n_enemy_min_char_id = sdr.n_enemy_1_min_char_id;
                     n_enemy_max_char_id = sdr.n_enemy_1_max_char_id;
-                } else if (n_seed == 1) {
+                } else if (n_group == 1) {
                     n_enemy_min_char_id = sdr.n_enemy_2_min_char_id;
                     n_enemy_max_char_id = sdr.n_enemy_2_max_char_id;
-                } else if (n_seed == 2) {
+                } else if (n_group == 2) {
                     n_enemy_min_char_id = sdr.n_enemy_3_min_char_id;
                     n_enemy_max_char_id = sdr.n_enemy_3_max_char_id;
                 }

@@ -102,18 +102,18 @@ public class StoryDataTable : CsvDataTable
         
         foreach (var row in items)
         {
-            var j_arr = new string[headers.Length];
-            j_arr[0] = row.n_id.ToString();
+            var arr_value = new string[headers.Length];
+            arr_value[0] = row.n_id.ToString();
             // Enum columns are written as their names with ToString, which is the form that
             // Enum.Parse in AddValue reads back.
-            j_arr[1] = row.content_type.ToString();
-            j_arr[2] = row.direct_type.ToString();
-            j_arr[3] = row.actor_type.ToString();
-            j_arr[4] = row.actor_prf_name;
-            j_arr[5] = row.arg1;
-            j_arr[6] = row.arg2;
-            j_arr[7] = row.arg3;
-            content.Add(j_arr);
+            arr_value[1] = row.content_type.ToString();
+            arr_value[2] = row.direct_type.ToString();
+            arr_value[3] = row.actor_type.ToString();
+            arr_value[4] = row.actor_prf_name;
+            arr_value[5] = row.arg1;
+            arr_value[6] = row.arg2;
+            arr_value[7] = row.arg3;
+            content.Add(arr_value);
         }
         
         return content;
