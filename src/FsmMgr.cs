@@ -8,7 +8,7 @@ public class FsmMgr : SingleTon<FsmMgr>
         // The path is relative to a Resources folder. Resources.Load returns null when nothing is
         // there, so Instantiate would then throw. Each caller gets its own instance.
         string path = "ExportedAssets/" + str_name;
-        var go_fsm = (GameObject)Object.Instantiate(Resources.Load<GameObject>(path));
+        var go_fsm = Object.Instantiate(Resources.Load<GameObject>(path));
         go_fsm.name = str_name;
         
         var fsm = go_fsm.GetComponent<FSM>();

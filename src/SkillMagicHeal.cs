@@ -7,8 +7,6 @@ public class SkillMagicHeal : SkillBase {
 	{
 		base.Emit();
 		
-		FieldCharacterSystem src_fcs = m_go_src.GetComponent<FieldCharacterSystem>();
-		
 		int n_ratio_applied_ap = GetRatioAppliedApSum();
 		
 		List<object> l_param = new List<object>();
