@@ -84,7 +84,7 @@ public class PickableItem : MonoBehaviour
 
         // ScaleFrom tweens from zero up to the current scale, so the scale is set to one
         // beforehand.
-        m_go_hud_item_info.transform.localScale = new Vector3(1, 1, 1);
+        m_go_hud_item_info.transform.localScale = Vector3.one;
 
 
         UIFollowTarget follower = m_go_hud_item_info.GetComponent<UIFollowTarget>();
@@ -93,7 +93,7 @@ public class PickableItem : MonoBehaviour
 
         // The tween waits 0.2 s, then grows from zero over 0.3 s.
         iTween.ScaleFrom(m_go_hud_item_info,
-        iTween.Hash("delay", 0.2f, "time", 0.3f, "easeType", "spring", "scale", new Vector3(0.0f, 0.0f, 0.0f)));
+        iTween.Hash("delay", 0.2f, "time", 0.3f, "easeType", "spring", "scale", Vector3.zero));
 
         StartCoroutine(CoAutoPickup());
     }

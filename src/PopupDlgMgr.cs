@@ -154,7 +154,7 @@ public class PopupDlgMgr : SingleTon<PopupDlgMgr> {
 				"ignoretimescale", true,
 				"time", 0.1f,
 				"easeType", iTween.EaseType.spring,
-				"scale", new Vector3(0.0f, 0.0f, 0.0f)
+				"scale", Vector3.zero
 			)
 		);
 		SoundMgr.inst.PlaySound("snd_efx_swing", 0.0f);

@@ -4,8 +4,8 @@ using UnityEngine;
 public class SpawnMgr : SingleTon<SpawnMgr>
 {
     #region Data Member
-    public Vector3 m_v_player_spawn_pos = new Vector3(0, 0, 0);
-    public Vector3 m_v_enemy_spawn_pos = new Vector3(0, 0, 0);
+    public Vector3 m_v_player_spawn_pos = Vector3.zero;
+    public Vector3 m_v_enemy_spawn_pos = Vector3.zero;
     #endregion
     
 

@@ -125,7 +125,7 @@ public class StorePanel : PanelBase
 			
 			GameObject goStoreScrollItem = SingleTon<GameObjectPoolMgr>.inst.Create("sitem_store", Vector3.zero, Quaternion.identity, SingleTon<GuiMgr>.inst.gameObject.transform);
 			
-			goStoreScrollItem.transform.localScale = new Vector3(1, 1, 1);
+			goStoreScrollItem.transform.localScale = Vector3.one;
 			
 			StoreScrollItem storeSitem = goStoreScrollItem.GetComponent<StoreScrollItem>();
 
@@ -149,7 +149,7 @@ public class StorePanel : PanelBase
 			
 			GameObject goStoreScrollItem = SingleTon<GameObjectPoolMgr>.inst.Create("sitem_store", Vector3.zero, Quaternion.identity, SingleTon<GuiMgr>.inst.gameObject.transform);
 
-			goStoreScrollItem.transform.localScale = new Vector3(1, 1, 1);
+			goStoreScrollItem.transform.localScale = Vector3.one;
 
 			StoreScrollItem storeSitem = goStoreScrollItem.GetComponent<StoreScrollItem>();
 
@@ -170,7 +170,7 @@ public class StorePanel : PanelBase
 			
 			GameObject goStoreScrollItem = SingleTon<GameObjectPoolMgr>.inst.Create("sitem_store", Vector3.zero, Quaternion.identity, SingleTon<GuiMgr>.inst.gameObject.transform);
 			
-			goStoreScrollItem.transform.localScale = new Vector3(1, 1, 1);
+			goStoreScrollItem.transform.localScale = Vector3.one;
 			
 			StoreScrollItem storeSitem = goStoreScrollItem.GetComponent<StoreScrollItem>();
 
@@ -193,7 +193,7 @@ public class StorePanel : PanelBase
 			
 			GameObject goStoreScrollItem = SingleTon<GameObjectPoolMgr>.inst.Create("sitem_store", Vector3.zero, Quaternion.identity, SingleTon<GuiMgr>.inst.gameObject.transform);
 
-			goStoreScrollItem.transform.localScale = new Vector3(1, 1, 1);
+			goStoreScrollItem.transform.localScale = Vector3.one;
 
 			StoreScrollItem storeSitem = goStoreScrollItem.GetComponent<StoreScrollItem>();
 			
@@ -220,8 +220,8 @@ public class StorePanel : PanelBase
 		
 		// The scale is reset before ScaleFrom, which animates from zero back to this value. Its
 		// 0.3 second delay starts the pop-in as the fade ends.
-		m_grp_store_dlg.transform.localScale = new Vector3(1, 1, 1);
-		iTween.ScaleFrom (m_grp_store_dlg, iTween.Hash ("delay", 0.3f, "time", 0.1f, "easeType", "spring", "scale", new Vector3 (0, 0, 0)));
+		m_grp_store_dlg.transform.localScale = Vector3.one;
+		iTween.ScaleFrom (m_grp_store_dlg, iTween.Hash ("delay", 0.3f, "time", 0.1f, "easeType", "spring", "scale", Vector3.zero));
 		
 		SingleTon<SoundMgr>.inst.PlaySound("snd_efx_widget_appear", 0.3f);
 	}

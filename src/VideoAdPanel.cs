@@ -24,7 +24,7 @@ public class VideoAdPanel : PanelBase {
 		// Resetting to zero first keeps MoveFrom sliding in from the left edge even after an
 		// earlier showing was left mid-tween.
 		transform.localPosition = Vector3.zero;
-		m_grp_buttons.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		m_grp_buttons.transform.localScale = Vector3.one;
 		m_tex_stripe.width = Screen.width;
 		iTween.MoveFrom(
 			gameObject,
@@ -42,7 +42,7 @@ public class VideoAdPanel : PanelBase {
 				"delay", 0.3f,
 				"time", 0.1f,
 				"easeType", iTween.EaseType.spring,
-				"scale", new Vector3(0.0f, 0.0f, 0.0f)
+				"scale", Vector3.zero
 			)
 		);
 		SoundMgr.inst.PlaySound("snd_efx_button_appear", 0.3f); 
